@@ -1,0 +1,5 @@
+/// <summary>
+/// The human form's animation states. Only EnemyScript.humanStates holds one, and none is read.
+/// </summary>
+public enum HumanAnimationStates {
+}
