@@ -117,6 +117,8 @@ public class GameManager : MonoBehaviour {
 
 	public void RestartGame()
     {
+        Time.timeScale = 1f;
+        AudioListener.pause = false;
         SceneManager.LoadScene("Level1");
 
     }

@@ -89,6 +89,7 @@ public class PlayerScript : MonoBehaviour
     {
         cc = GetComponent<CharacterController>();
         anim = GetComponent<Animator>();
+        rigi = GetComponent<Rigidbody>();
     }
 
     // Update is called once per frame
