@@ -3,6 +3,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -39,6 +40,12 @@ static void Run(string[] words)
         case "collide":
             GameObject other = Find(words[2]);
             Find(words[1]).SendMessage("OnCollisionEnter", new Collision { gameObject = other, collider = other.GetComponent<Collider>() });
+            break;
+        case "set":
+            Component component = Find(words[1]).GetComponents<Component>().First(c => c.GetType().Name == words[2]);
+            FieldInfo field = component.GetType().GetField(words[3]) ?? throw new ArgumentException("no field " + words[3]);
+            field.SetValue(component, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, words[4])
+                : Convert.ChangeType(words[4], field.FieldType, CultureInfo.InvariantCulture));
             break;
         case "axis":
             ETCInput.axes[words[1]] = (float)Number(words[2]);

@@ -105,7 +105,8 @@ namespace UnityEngine
         /// <summary>Runs the method once that much game time has passed, even if this behaviour was disabled meanwhile.</summary>
         public void Invoke(string methodName, float time) => Pending.Add(gameObject, time, () => Send(methodName));
 
-        /// <summary>Calls the method if this script has it; an exception from it is written to standard error.</summary>
+        /// <summary>Calls the method if this script has it, with the value as its first parameter and the defaults of any
+        /// others (a host's tap carries one value at most); an exception from it is written to standard error.</summary>
         internal bool Send(string methodName, object value = null)
         {
             var key = (GetType(), methodName);
@@ -114,9 +115,8 @@ namespace UnityEngine
             if (method == null) return false;
             try
             {
-                var parameters = method.GetParameters();
-                method.Invoke(this, parameters.Length == 0 ? null
-                    : new[] { value is IConvertible ? Convert.ChangeType(value, parameters[0].ParameterType) : value });
+                method.Invoke(this, method.GetParameters().Select((p, i) => i == 0 && value is IConvertible ? Convert.ChangeType(value, p.ParameterType)
+                    : i == 0 ? value : p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
             }
             catch (Exception e)
             {
