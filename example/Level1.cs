@@ -18,18 +18,13 @@ public static class Level1
         GameObject mainCamera = Make("MainCamera", typeof(Camera));
         Make("CameraX", typeof(Camera)).GetComponent<Camera>().enabled = false;
         GameObject human = Make("Human", typeof(HumanScript));
-        Make("HumanHand", typeof(SphereCollider)).tag = "HPunch";
-        Make("HumanFoot", typeof(SphereCollider)).tag = "HKick";
+        Collider("HumanHand", "HPunch", true);
+        Collider("HumanFoot", "HKick", true);
 
         GameObject hero = Make("Player", typeof(PlayerScript), typeof(ScriptCheck), typeof(Animator), typeof(CharacterController), typeof(Rigidbody));
         PlayerScript player = hero.GetComponent<PlayerScript>();
-        player.punch = Make("Iron_Man:RightHand", typeof(SphereCollider));
-        player.kick = Make("Iron_Man:RightFoot", typeof(SphereCollider));
-        foreach (GameObject bone in new[] { player.punch, player.kick })
-        {
-            bone.GetComponent<Collider>().enabled = false;
-            bone.tag = bone == player.punch ? "Punch" : "Kick";
-        }
+        player.punch = Collider("Iron_Man:RightHand", "Punch", false);
+        player.kick = Collider("Iron_Man:RightFoot", "Kick", false);
         player.rayCaster = Make("Player.rayCaster");
         player.rayCaster.transform.position = new Vector3(0, 1, 1);
         player.mainCam = mainCamera;
@@ -71,9 +66,7 @@ public static class Level1
         enemy.human = human.GetComponent<HumanScript>();
         enemy.MainCam = mainCamera;
         enemy.shootSpeed = 500;
-        enemy.Punch = Make(name + ".Punch", typeof(SphereCollider));
-        enemy.Punch.tag = "EPunch";
-        enemy.Punch.GetComponent<Collider>().enabled = false;
+        enemy.Punch = Collider(name + ".Punch", "EPunch", false);
         Fill(enemy);
         enemy.Surrender.tag = "Surrender";
         enemy.Camerax.SetActive(false);
@@ -86,6 +79,14 @@ public static class Level1
     {
         GameObject made = new GameObject(name);
         foreach (System.Type component in components) made.AddComponent(component);
+        return made;
+    }
+
+    static GameObject Collider(string name, string tag, bool enabled)
+    {
+        GameObject made = Make(name, typeof(SphereCollider));
+        made.tag = tag;
+        made.GetComponent<Collider>().enabled = enabled;
         return made;
     }
 
