@@ -311,13 +311,13 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default;
-            foreach (var collider in GameObject.scene.Where(o => o.activeSelf).SelectMany(o => o.components.OfType<Collider>()))
+            foreach (var collider in GameObject.scene.Where(o => o.activeSelf).SelectMany(o => o.components.OfType<Collider>()).Where(c => c.enabled))
             {
                 float radius = collider is SphereCollider sphere ? sphere.radius : 0.5f;
                 var toCenter = collider.transform.position - ray.origin;
                 float along = Vector3.Dot(toCenter, ray.direction);
                 float aside = Vector3.Dot(toCenter, toCenter) - along * along;
-                if (!collider.enabled || Vector3.Dot(toCenter, toCenter) <= radius * radius || along < 0 || aside > radius * radius) continue;
+                if (Vector3.Dot(toCenter, toCenter) <= radius * radius || along < 0 || aside > radius * radius) continue;
                 float distance = along - (float)Math.Sqrt(radius * radius - aside);
                 if (distance <= maxDistance && (hitInfo.collider == null || distance < hitInfo.distance))
                     hitInfo = new RaycastHit { collider = collider, distance = distance };
