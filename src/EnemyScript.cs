@@ -111,7 +111,7 @@ public class EnemyScript : MonoBehaviour {
 
 	void OnTriggerEnter(Collider col){
 		// Punch and Kick kill outright whatever the remaining health.
-		if (col.gameObject.tag == "Punch") {
+		if (col.gameObject.tag == "Punch" && !death) {
 			rigi.AddForce (Vector3.up * forceImpact);
 			rigi.AddForce (character.transform.forward * forceImpact);
 			anim.SetBool ("Death", true);
@@ -120,7 +120,7 @@ public class EnemyScript : MonoBehaviour {
             Surrender.SetActive(false);
             Invoke("disable",2f);
 		}
-		if (col.gameObject.tag == "Kick") {
+		if (col.gameObject.tag == "Kick" && !death) {
 			rigi.AddForce (character.transform.forward * forceImpact);
 			anim.SetBool ("Death", true);
             death = true;
