@@ -190,7 +190,7 @@ public class EnemyScript : MonoBehaviour {
 		gunParticles.Stop ();
 		gunParticles.Play ();
 		gunLight.enabled = true;
-        GameObject bullet1 = Instantiate(bullet, bulletShooter.transform.position, bulletShooter.transform.rotation) as GameObject;
+        GameObject bullet1 = Instantiate(bullet, bulletShooter.transform.position, bulletShooter.transform.rotation);
         bullet1.GetComponent<Rigidbody>().AddForce(bulletShooter.transform.forward * shootSpeed);
         Invoke ("DisableEffects", 0.5f);
     }

@@ -563,13 +563,13 @@ public class PlayerScript : MonoBehaviour
         // One throw uses up one count but launches three spinners, each from its own shooter
         // point.
         spinnerNumber--;
-        GameObject Spinner = Instantiate(spinner, spinnerShooter.transform.position, transform.rotation) as GameObject;
+        GameObject Spinner = Instantiate(spinner, spinnerShooter.transform.position, transform.rotation);
         // A single AddForce call in the default Force mode along the hero's forward, scaled by
         // shootSpeed.
         Spinner.GetComponent<Rigidbody>().AddForce(transform.forward * shootSpeed);
-        GameObject Spinner2 = Instantiate(spinner2, spinnerShooter2.transform.position, transform.rotation) as GameObject;
+        GameObject Spinner2 = Instantiate(spinner2, spinnerShooter2.transform.position, transform.rotation);
         Spinner2.GetComponent<Rigidbody>().AddForce(transform.forward * shootSpeed);
-        GameObject Spinner3 = Instantiate(spinner3, spinnerShooter3.transform.position, transform.rotation) as GameObject;
+        GameObject Spinner3 = Instantiate(spinner3, spinnerShooter3.transform.position, transform.rotation);
         Spinner3.GetComponent<Rigidbody>().AddForce(transform.forward * shootSpeed);
         RaycastHit hit;
         Vector3 p1 = transform.position + cc.center;
