@@ -572,7 +572,6 @@ public class PlayerScript : MonoBehaviour
         GameObject Spinner3 = Instantiate(spinner3, spinnerShooter3.transform.position, transform.rotation);
         Spinner3.GetComponent<Rigidbody>().AddForce(transform.forward * shootSpeed);
         RaycastHit hit;
-        Vector3 p1 = transform.position + cc.center;
         Ray ray = new Ray(rayCaster.transform.position, rayCaster.transform.forward);
         Debug.DrawRay(rayCaster.transform.position, rayCaster.transform.forward * rayheight);
         // The ray length is rayheight (5 by default). Only the first collider hit is checked for

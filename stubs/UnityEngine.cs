@@ -284,7 +284,6 @@ namespace UnityEngine
     {
         /// <summary>Set by the host, as the physics would.</summary>
         public bool isGrounded = true;
-        public Vector3 center;
     }
 
     public class Collision
