@@ -535,7 +535,7 @@ public class PlayerScript : MonoBehaviour
     {
         GameObject temp;
         // The spawned copy is destroyed after 5 s. The groundBreak prefab itself is left alone.
-        temp = Instantiate(groundBreak, transform.position, Quaternion.Euler(0, 0, 0));
+        temp = Instantiate(groundBreak, transform.position, Quaternion.identity);
         Destroy(temp, 5);
     }
 
