@@ -37,7 +37,7 @@ public class GameManager : MonoBehaviour {
 	public GameObject flyUp;
 	public GameObject flyDown;
 	public Animator anim;
-	private bool Shift;
+	private bool flying;
 
 
 
@@ -141,9 +141,8 @@ public class GameManager : MonoBehaviour {
 
 	//Fly
 	public void flyFunction(){
-		// Shift holds the fly state. Leaving flight turns back on only the second magic button and
-		// not the spinner button.
-		if (!Shift) {
+		// Leaving flight turns back on only the second magic button and not the spinner button.
+		if (!flying) {
 		Debug.Log ("sakadask");
 			MagicDetectButton1.SetActive(false);
 			MagicDetectButton2.SetActive(false);
@@ -160,7 +159,7 @@ public class GameManager : MonoBehaviour {
 				playerScript.flying = true;
 				anim.SetBool ("Fly", true);
 				post.vignette.enabled = true;
-				Shift = true;
+				flying = true;
 			} else {
 				
 				playerScript.flying = false;
@@ -177,7 +176,7 @@ public class GameManager : MonoBehaviour {
 				flyDown.SetActive (false);
 				anim.SetBool ("Fly", false);
 				post.vignette.enabled = false;
-				Shift = false;
+				flying = false;
 			}
 	}
 
